@@ -1,0 +1,14 @@
+namespace AccountConfigLib
+{
+    public enum GacsDiscoveryStatus
+    {
+        GacsDiscoveryError = 0,
+        GacsDiscoveryFileNotFound,
+        GacsSignatureNotFound,
+        GacsDiscoveryInfoNotFound,
+        GacsDiscoveryJsonInvalid,
+        GacsDiscoveryJsonNotSigned,
+        GacsEndpointNotFound,
+        GacsEndpointsFound
+    };
+}

@@ -1,0 +1,8 @@
+namespace AccountConfigLib
+{
+    public enum ResponseStatusEnum
+    {
+        Success,
+        Failure
+    };
+}
