@@ -144,6 +144,7 @@ namespace AccountConfigLib
                     isEmail = discoveredStoreUrlWithAddress.isEmail,
                     publicGACSEndpoint = gacsPublicEndpoint,
                     privateGACSEndpoint = gacsPrivateEndpoint,
+                    gacsStoreAllowType = storeUrls[i].gacsStoreAllowType,
                     configuredByAdmin = configuredByAdmin
                 });
             }

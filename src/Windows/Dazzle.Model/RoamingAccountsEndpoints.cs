@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Dazzle.Model
+{
+    public class RoamingAccountsEndpoints : Dictionary<string, string>
+    {
+    }
+}
