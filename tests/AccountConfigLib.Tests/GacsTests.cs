@@ -1,5 +1,4 @@
 using AccountConfigLib;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -49,21 +48,20 @@ namespace AccountConfigLib.Tests
             var oneStore = "{\"type\": \"email\", \"address\": \"user@example.com\", \"storeUrls\": [\"" + Apps + "\"]}";
             using (Stubs.GacsServer.Start(Path.Combine(AppContext.BaseDirectory, "gacs-settings.json"), ConfigUtils.GacsSettingsUrl))
             {
-                var success = Validate("{\"type\": \"email\", \"address\": \"user@example.com\", \"storeUrls\": [\"" + Files + "\", \"" + Apps + "\", \"https://other.example.com\"]}");
+                var success = AccountConfigCommon.ValidateConfigSettings("{\"type\": \"email\", \"address\": \"user@example.com\", \"storeUrls\": [\"" + Files + "\", \"" + Apps + "\", \"https://other.example.com\"]}");
                 Assert.Equal(ResponseStatusEnum.Success, success.status);
                 Assert.Equal(Apps, ((ValidateConfigSettingsCallbackPayload)success.payload).selectedStoreUrl);
 
-                Assert.Equal(41, ((CallbackFailurePayload)Validate("{\"type\": \"url\", \"address\": \"" + Apps + "\", \"storeUrls\": [\"" + Apps + "\", \"" + Desktops + "\", \"" + Files + "\"]}").payload).errorCode);
-                Assert.Equal(7, ((CallbackFailurePayload)Validate(oneStore.Replace("\"type\": \"email\", ", "")).payload).errorCode);
+                // no store has settings: a typed URL stays the selection
+                var typed = AccountConfigCommon.ValidateConfigSettings("{\"type\": \"url\", \"address\": \"https://typed.example.com\", \"storeUrls\": [\"" + Files + "\"]}");
+                Assert.Equal("https://typed.example.com", ((ValidateConfigSettingsCallbackPayload)typed.payload).selectedStoreUrl);
+
+                Assert.Equal(41, ((CallbackFailurePayload)AccountConfigCommon.ValidateConfigSettings("{\"type\": \"url\", \"address\": \"" + Apps + "\", \"storeUrls\": [\"" + Apps + "\", \"" + Desktops + "\", \"" + Files + "\"]}").payload).errorCode);
+                Assert.Equal(7, ((CallbackFailurePayload)AccountConfigCommon.ValidateConfigSettings(oneStore.Replace("\"type\": \"email\", ", "")).payload).errorCode);
             }
 
             // GACS no longer answers: the refused connection is error 7
-            Assert.Equal(7, ((CallbackFailurePayload)Validate(oneStore).payload).errorCode);
-        }
-
-        private static AccountConfigCallbackResponse Validate(string jsonParams)
-        {
-            return AccountConfigCommon.ValidateConfigSettings(jsonParams);
+            Assert.Equal(7, ((CallbackFailurePayload)AccountConfigCommon.ValidateConfigSettings(oneStore).payload).errorCode);
         }
 
         private static int FreePort()
