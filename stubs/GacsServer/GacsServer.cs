@@ -42,8 +42,9 @@ namespace Stubs
                 {
                     context = listener.GetContext();
                 }
-                catch (Exception) when (!listener.IsListening)
+                catch (Exception exception) when (exception is HttpListenerException || exception is ObjectDisposedException)
                 {
+                    // the listener was stopped
                     return;
                 }
 
