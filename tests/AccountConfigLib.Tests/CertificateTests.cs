@@ -1,35 +1,59 @@
 using AccountConfigLib;
 using Newtonsoft.Json;
 using System;
+using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace AccountConfigLib.Tests
 {
     /// <summary>
-    /// Each test makes its own root, trusted in the current user's Root store until the test ends.
+    /// Each test makes its own root, trusted in the current user's Root store until the test ends,
+    /// and serves the root's revocation list, which revokes one certificate, on 127.0.0.1.
     /// </summary>
     public class CertificateTests : IDisposable
     {
-        private readonly X509Certificate2 root = CreateCertificate("CN=AccountConfigLib Test Root", null);
+        private readonly X509Certificate2 root;
+        private readonly X509Certificate2 revoked;
         private readonly X509Store rootStore = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+        private readonly string crlUrl = $"http://127.0.0.1:{GacsTests.FreePort()}/";
+        private readonly HttpListener crlServer = new HttpListener();
 
         public CertificateTests()
         {
+            root = CreateCertificate("CN=AccountConfigLib Test Root " + Guid.NewGuid(), null);
+            revoked = CreateCertificate("CN=revoked.example.com", root);
             rootStore.Open(OpenFlags.ReadWrite);
             rootStore.Add(X509CertificateLoader.LoadCertificate(root.RawData));
+
+            var crl = new CertificateRevocationListBuilder();
+            crl.AddEntry(revoked);
+            var crlBytes = crl.Build(root, 1, DateTimeOffset.UtcNow.AddDays(1), HashAlgorithmName.SHA256);
+            crlServer.Prefixes.Add(crlUrl);
+            crlServer.Start();
+            Task.Run(() =>
+            {
+                while (true)
+                {
+                    var context = crlServer.GetContext();
+                    context.Response.OutputStream.Write(crlBytes);
+                    context.Response.Close();
+                }
+            });
         }
 
         public void Dispose()
         {
+            crlServer.Close();
             rootStore.Remove(X509CertificateLoader.LoadCertificate(root.RawData));
             rootStore.Dispose();
         }
 
-        private static X509Certificate2 CreateCertificate(string subject, X509Certificate2 issuer)
+        private X509Certificate2 CreateCertificate(string subject, X509Certificate2 issuer)
         {
             var key = ECDsa.Create(ECCurve.NamedCurves.nistP256);
             var request = new CertificateRequest(subject, key, HashAlgorithmName.SHA256);
@@ -37,8 +61,10 @@ namespace AccountConfigLib.Tests
             if (issuer == null)
             {
                 request.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
+                request.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(request.PublicKey, false));
                 return request.CreateSelfSigned(notBefore, notBefore.AddDays(30));
             }
+            request.CertificateExtensions.Add(CertificateRevocationListBuilder.BuildCrlDistributionPointExtension(new[] { crlUrl }));
             return request.Create(issuer, notBefore, notBefore.AddDays(10), Guid.NewGuid().ToByteArray()).CopyWithPrivateKey(key);
         }
 
@@ -66,6 +92,7 @@ namespace AccountConfigLib.Tests
             var failure = AccountConfigCommon.ValidateCertChain(Convert.ToBase64String(untrusted.RawData));
             Assert.Equal(ResponseStatusEnum.Failure, failure.status);
             Assert.Equal(43, ((CallbackFailurePayload)failure.payload).errorCode);
+            Assert.Equal(ResponseStatusEnum.Failure, AccountConfigCommon.ValidateCertChain(Convert.ToBase64String(revoked.RawData)).status);
             Assert.Equal(7, ((CallbackFailurePayload)AccountConfigCommon.ValidateCertChain("not base 64!").payload).errorCode);
         }
 
@@ -78,6 +105,7 @@ namespace AccountConfigLib.Tests
             Assert.True(IsValid(signature, "{\"workspace\":{}}"));
             Assert.False(IsValid(signature, "{\"workspace\":{\"changed\":true}}"));
             Assert.False(IsValid(Sign(CreateCertificate("CN=untrusted.example.com", null), "{}"), "{}"));
+            Assert.False(IsValid(Sign(revoked, "{}"), "{}"));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace AccountConfigLib.Tests
             Assert.Equal(7, ((CallbackFailurePayload)AccountConfigCommon.ValidateConfigSettings(oneStore).payload).errorCode);
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

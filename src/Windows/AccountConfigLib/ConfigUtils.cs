@@ -19,7 +19,7 @@ namespace AccountConfigLib
         public static string GacsSettingsUrl { get; set; }
 
         /// <summary>
-        /// Verifies that a base 64 DER certificate chains to a trusted root
+        /// Verifies that a base 64 DER certificate chains to a trusted root and is not revoked
         /// </summary>
         /// <returns>0 when valid, else PUBLICCERTIFICATECHAINERROR</returns>
         public static int VerifyCertificateChain(string certificate)
@@ -46,7 +46,7 @@ namespace AccountConfigLib
         {
             using (var chain = new X509Chain())
             {
-                chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                 chain.ChainPolicy.ExtraStore.AddRange(extraStore);
                 return chain.Build(certificate) ? (int)ErrorStatus.SUCCESS : (int)ErrorStatus.PUBLICCERTIFICATECHAINERROR;
             }
