@@ -36,13 +36,13 @@ namespace AccountConfigLib
                 }
                 else
                 {
-                    callbackResponse = AccountConfigCallbackResponse.GenerateFailureCallbackPayload(41, "Multiple Config Stores Found", "");
+                    callbackResponse = AccountConfigCallbackResponse.GenerateFailureCallbackPayload((int)ErrorStatus.MULTIPLECONFIGSTORESFOUND, "Multiple Config Stores Found", "");
                 }
             }
             catch (Exception exception)
             {
                 Tracer.AccountConfig.Trace($"Exception validating config settings {exception}");
-                callbackResponse = AccountConfigCallbackResponse.GenerateFailureCallbackPayload(7, exception.Message, "");
+                callbackResponse = AccountConfigCallbackResponse.GenerateFailureCallbackPayload((int)ErrorStatus.UNKNOWNERROR, exception.Message, "");
             }
             return callbackResponse;
         }
@@ -57,19 +57,19 @@ namespace AccountConfigLib
             try
             {
                 Tracer.AccountConfig.Trace("ValidatePublicCertChain");
-                if (ConfigUtils.VerifyCertificateChain(certificate) == 0)
+                if (ConfigUtils.VerifyCertificateChain(certificate) == (int)ErrorStatus.SUCCESS)
                 {
                     return AccountConfigCallbackResponse.GenerateSuccessCallbackPayload();
                 }
                 else
                 {
-                    return AccountConfigCallbackResponse.GenerateFailureCallbackPayload(43, "Public Certificate Chain Validation Failed", "");
+                    return AccountConfigCallbackResponse.GenerateFailureCallbackPayload((int)ErrorStatus.PUBLICCERTIFICATECHAINERROR, "Public Certificate Chain Validation Failed", "");
                 }
             }
             catch (Exception exception)
             {
                 Tracer.AccountConfig.Trace($"Exception validating public certificate chain {exception}");
-                return AccountConfigCallbackResponse.GenerateFailureCallbackPayload(7, exception.Message, "");
+                return AccountConfigCallbackResponse.GenerateFailureCallbackPayload((int)ErrorStatus.UNKNOWNERROR, exception.Message, "");
             }
         }
 
@@ -85,7 +85,7 @@ namespace AccountConfigLib
             {
                 Tracer.AccountConfig.Trace("ValidateCertChainAndPayload");
                 var certificateAndPayloadParams = JsonConvert.DeserializeObject<ValidateCertChainAndPayloadParams>(jsonParams);
-                if (ConfigUtils.VerifyCertificateChainV2(certificateAndPayloadParams.signature, certificateAndPayloadParams.payload) == 0)
+                if (ConfigUtils.VerifyCertificateChainV2(certificateAndPayloadParams.signature, certificateAndPayloadParams.payload) == (int)ErrorStatus.SUCCESS)
                 {
                     callbackResponse = AccountConfigCallbackResponse.GenerateSuccessCallbackPayload(new ValidateCertificateAndPayloadCallback { isValid = true });
                 }

@@ -21,7 +21,7 @@ namespace AccountConfigLib
         /// <summary>
         /// Verifies that a base 64 DER certificate chains to a trusted root and is not revoked
         /// </summary>
-        /// <returns>0 when valid, else PUBLICCERTIFICATECHAINERROR</returns>
+        /// <returns>SUCCESS when valid, else PUBLICCERTIFICATECHAINERROR</returns>
         public static int VerifyCertificateChain(string certificate)
         {
             using (var cert = X509CertificateLoader.LoadCertificate(Convert.FromBase64String(certificate)))
@@ -33,7 +33,7 @@ namespace AccountConfigLib
         /// <summary>
         /// Verifies a base 64 detached CMS signature over the payload, and the chain of its signer certificate
         /// </summary>
-        /// <returns>0 when valid, else PUBLICCERTIFICATECHAINERROR; throws when the signature does not check</returns>
+        /// <returns>SUCCESS when valid, else PUBLICCERTIFICATECHAINERROR; throws when the signature does not check</returns>
         public static int VerifyCertificateChainV2(string signature, string payload)
         {
             var signedCms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes(payload)), true);
