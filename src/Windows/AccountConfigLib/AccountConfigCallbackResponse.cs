@@ -10,7 +10,7 @@ namespace AccountConfigLib
 
         public static AccountConfigCallbackResponse GenerateFailureCallbackPayload(int errorCode, string errorDescription, string commonName = "")
         {
-            AccountConfigCallbackResponse failureResponse = new AccountConfigCallbackResponse
+            return new AccountConfigCallbackResponse
             {
                 status = ResponseStatusEnum.Failure,
                 payload = new CallbackFailurePayload
@@ -23,17 +23,15 @@ namespace AccountConfigLib
                     }
                 }
             };
-            return failureResponse;
         }
 
         public static AccountConfigCallbackResponse GenerateSuccessCallbackPayload(object payload = null)
         {
-            AccountConfigCallbackResponse successResponse = new AccountConfigCallbackResponse
+            return new AccountConfigCallbackResponse
             {
                 payload = (payload == null) ? new object() : payload,
                 status = ResponseStatusEnum.Success
             };
-            return successResponse;
         }
     }
 
